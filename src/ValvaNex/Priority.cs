@@ -1,0 +1,11 @@
+namespace ValvaNex
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class Priority
+    {
+        public Priority()
+        { }
+    }
+}

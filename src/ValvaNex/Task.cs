@@ -1,0 +1,11 @@
+namespace ValvaNex
+{
+    /// <summary>
+    /// Holds only a task name.
+    /// </summary>
+    public class Task
+    {
+        public Task() { }
+        public string TaskName { get; set; }
+    }
+}

@@ -893,8 +893,8 @@ namespace ValvaNex
         
         /// <summary>
         /// Returns true when back was handled inside the task pages, and false when the caller
-        /// should leave. Level 2 goes to details, level 1 reloads the list, level 0 marks the page
-        /// left (-2), and -2 returns false again.
+        /// should leave. Level 2 goes to details, level 1 and level 3 (the new-task form) reload
+        /// the list, level 0 marks the page left (-2), and -2 returns false again.
         /// </summary>
         public bool NavigateBack()
         {
@@ -909,6 +909,7 @@ namespace ValvaNex
                     case 0: Helper.TASK_MENU_LEVEL = -2; return false;
                     case 1: Helper.TASK_MENU_LEVEL = 0; loadPage(); break;
                     case 2: Helper.TASK_MENU_LEVEL = 1; tD.loadPage(); break;
+                    case 3: Helper.TASK_MENU_LEVEL = 0; loadPage(); break;
                 }
                 return true;
             }

@@ -3,8 +3,6 @@ using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.OS;
-using ValvaNex.Data;
-using ValvaNex.Networks;
 
 namespace ValvaNex
 {

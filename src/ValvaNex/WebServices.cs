@@ -674,15 +674,10 @@ namespace ValvaNex
 			}
 
 		/// <summary>
-		/// registrationId is sent as devToken so the server can link this device to the account.
+		/// The service base URL for the server address the user typed.
 		/// </summary>
-		public static void loginRequest(string server, string userName, string pwd, string registrationId, wsCallback callback)
+		public static string ServiceUrl(string server)
 		{
-			if (!isInternetAvailable ()) {
-                callback(false, null);
-				return;
-			}
-
 			string temp;
 			if (server.ToLower().Contains("http://") || server.ToLower().Contains("https://"))
 			{
@@ -694,9 +689,22 @@ namespace ValvaNex
 				// branches, so server must not already include it or the path is doubled.
 				temp = "https://" + server + "/services/svc/RosterApp.svc";
 			}
+			return temp;
+		}
+
+		/// <summary>
+		/// registrationId is sent as devToken so the server can link this device to the account.
+		/// </summary>
+		public static void loginRequest(string server, string userName, string pwd, string registrationId, wsCallback callback)
+		{
+			if (!isInternetAvailable ()) {
+                callback(false, null);
+				return;
+			}
+
 			// Login builds its own base URL from the server argument instead of web_url, because
 			// this call happens before a server address is stored.
-			var restClient = new RestClient(temp);
+			var restClient = new RestClient(ServiceUrl(server));
 			var request = new RestRequest("/rosterLogin", Method.POST);
 			request.Timeout = timeout;
 			// The password goes through Other.Other_ before sending. The server expects that

@@ -74,21 +74,14 @@ namespace ValvaNex
 		{
 			if (isComp)
 			{
-				try
+				JsonValue data = JsonValue.Parse(content);
+				MainApplication.permission = new UserPermission
 				{
-					JsonValue data = JsonValue.Parse(content);
-					MainApplication.permission = new UserPermission
-					{
-						isTimesheetEnabled = bool.Parse(data["isTimesheetEnabled"].ToString().Trim('"')),
-						isProjectEnabled = bool.Parse(data["isProjectEnabled"].ToString().Trim('"'))
-					};
-					LocalUser lu = Helper.db.getUser();
-					Helper.db.UpdateUser(lu.userId, lu.userEmail, lu.accessToken, lu.server, MainApplication.permission);
-				}
-				catch (Exception e)
-				{
-					Console.WriteLine(e.Message);
-				}
+					isTimesheetEnabled = bool.Parse(data["isTimesheetEnabled"].ToString().Trim('"')),
+					isProjectEnabled = bool.Parse(data["isProjectEnabled"].ToString().Trim('"'))
+				};
+				LocalUser lu = Helper.db.getUser();
+				Helper.db.UpdateUser(lu.userId, lu.userEmail, lu.accessToken, lu.server, MainApplication.permission);
 			}
 			RunOnUiThread(() => BuildMenu());
 		}
@@ -123,7 +116,6 @@ namespace ValvaNex
 			Page page = menuPages[e.Position];
 			if (page == taskPage)
 				taskPage.ProjID = 0;
-			backTwice = false;
 			Show(page);
 			menuList.Visibility = ViewStates.Gone;
 		}

@@ -186,14 +186,17 @@ namespace Android
 			return (top != null ? Visible (top.Content) : Enumerable.Empty<View> ()).Concat (Visible (Activity == null ? null : Activity.Content));
 		}
 
+		/// <summary>The first visible view with that id name, in an open dialog first; PARENT/ID looks inside PARENT.</summary>
 		View Find (string idName)
 		{
-			int id;
-			if (!ids.TryGetValue ("Id/" + idName, out id))
-				throw new ArgumentException ("no id " + idName);
-			var view = VisibleViews ().FirstOrDefault (v => v.Id == id);
-			if (view == null)
-				throw new ArgumentException ("no visible view " + idName);
+			IEnumerable<View> views = VisibleViews ().ToList ();
+			View view = null;
+			foreach (var name in idName.Split ('/')) {
+				int id;
+				if (!ids.TryGetValue ("Id/" + name, out id) || (view = views.FirstOrDefault (v => v.Id == id)) == null)
+					throw new ArgumentException ("no visible view " + idName);
+				views = Visible (view);
+			}
 			return view;
 		}
 
@@ -201,7 +204,7 @@ namespace Android
 		internal static string Row (View row)
 		{
 			var parts = Visible (row).Where (v => !(v is ViewGroup)).Select (v => v.Describe ()).Where (s => s != "" && s != "\"\"");
-			return string.Join (" | ", parts) + (row.Selected ? " selected" : "");
+			return string.Join (" | ", parts).Replace ("\n", " ") + (row.Selected ? " selected" : "");
 		}
 
 		/// <summary>The screen: the activity's visible views, the open dialogs, then the toasts and notifications since the last show.</summary>

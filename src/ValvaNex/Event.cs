@@ -836,11 +836,11 @@ namespace ValvaNex
                     foreach (JsonObject jsonvalue in jsonDoc)
                     {
                         int comp = int.Parse(jsonvalue["Completion"].ToString().Trim(new char[] { '"' }));
-                        compTotal += comp;
-                        // Finished tasks, at exactly 100, are not listed but still count toward
+                        // Finished tasks, at exactly 100, are not listed and do not count toward
                         // compTotal.
                         if (comp != 100)
                         {
+                            compTotal += comp;
                             // TaskName carries the title and creator split on commas. A name with
                             // no comma makes tname[1] throw, and a title that contains a comma
                             // gets cut short.
@@ -873,9 +873,8 @@ namespace ValvaNex
                     // Division is guarded here: an empty result shows the no-task header instead.
                     if (result.Count != 0)
                     {
-                        // Average completion is integer division over the listed tasks, while
-                        // compTotal also counts tasks at 100 that were left out. Example: tasks at
-                        // 100, 50 and 20 give 170 / 2 = 85%.
+                        // Average completion is integer division over the listed tasks. Example:
+                        // tasks at 100, 50 and 20 list two and give 70 / 2 = 35%.
                         view.FindViewById<TextView>(Resource.Id.taskHeaderTilte).Text = "TASK LIST(" + result.Count + " TASKS) Completion - " + compTotal / result.Count + "%";
                     }
                     else

@@ -21,10 +21,6 @@ namespace Android.App
 		public string Label { get; set; }
 
 		public bool MainLauncher { get; set; }
-
-		public int Icon { get; set; }
-
-		public string Theme { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Class)]
@@ -81,8 +77,6 @@ namespace Android.App
 
 		public Window Window { get; private set; }
 
-		public bool IsShowing { get { return Device.Current.Dialogs.Contains (this); } }
-
 		public void SetContentView (View view) { Content = view; }
 
 		public void Show () { Device.Current.ShowDialog (this); }
@@ -118,7 +112,7 @@ namespace Android.App
 		internal void Press (int n)
 		{
 			if (Buttons [n - 1] != null)
-				Buttons [n - 1] (this, new DialogClickEventArgs (-n));
+				Buttons [n - 1] (this, new DialogClickEventArgs ());
 			Dismiss ();
 		}
 

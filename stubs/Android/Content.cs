@@ -79,12 +79,7 @@ namespace Android.Content
 		}
 	}
 
-	public class DialogClickEventArgs : EventArgs
-	{
-		public DialogClickEventArgs (int which) { Which = which; }
-
-		public int Which { get; private set; }
-	}
+	public class DialogClickEventArgs : EventArgs { }
 
 	public interface ISharedPreferences
 	{
@@ -135,9 +130,7 @@ namespace Android.Content
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = true)]
 	public class IntentFilterAttribute : Attribute
 	{
-		public IntentFilterAttribute (string[] actions) { Actions = actions; }
-
-		public string[] Actions { get; private set; }
+		public IntentFilterAttribute (string[] actions) { }
 
 		public string[] Categories { get; set; }
 	}

@@ -8,8 +8,6 @@ namespace Android.Graphics
 {
 	public enum Format { Rgb565 = 4 }
 
-	public enum TypefaceStyle { Normal = 0 }
-
 	public struct Color
 	{
 		public Color (int r, int g, int b, int a = 255) { R = (byte)r; G = (byte)g; B = (byte)b; A = (byte)a; }
@@ -25,8 +23,6 @@ namespace Android.Graphics
 		public static Color White { get { return new Color (255, 255, 255); } }
 
 		public static Color Black { get { return new Color (0, 0, 0); } }
-
-		public static Color Gray { get { return new Color (136, 136, 136); } }
 
 		public static Color Red { get { return new Color (255, 0, 0); } }
 

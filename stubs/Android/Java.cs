@@ -26,8 +26,6 @@ namespace Java.IO
 		public File (string path) { AbsolutePath = path; }
 
 		public string AbsolutePath { get; private set; }
-
-		public string Path { get { return AbsolutePath; } }
 	}
 }
 

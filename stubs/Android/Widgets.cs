@@ -20,8 +20,6 @@ namespace Android.Widget
 
 		public void SetText (Java.Lang.ICharSequence text, BufferType type) { Text = text.ToString (); }
 
-		public void SetTypeface (Typeface tf, TypefaceStyle style) { Typeface = tf; }
-
 		public void SetTextColor (Color color) { }
 
 		public void SetTextSize (Android.Util.ComplexUnitType unit, float size) { }

@@ -41,6 +41,7 @@ namespace Tests
 				Assert.Contains (phone.Server.Timesheets, t => t.TaskName == "Night shift" && t.CompanyId == 2 && t.IsOnsite && t.EndTime == DateTime.Today.AddDays (6).AddHours (23.5));
 				phone.Do ("item timesheetList 0", "type tsDesc Late finish", "tap actionbutton_text");
 				Assert.Equal ("Late finish", phone.Server.Timesheets [0].Desc);
+				Assert.Equal (8, phone.Server.Timesheets [0].TaskId);
 				Assert.Equal (3, phone.Server.Timesheets.Count);
 			}
 		}

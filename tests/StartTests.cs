@@ -50,6 +50,8 @@ namespace Tests
 				for (int i = 0; i < pages.Length; i += 2)
 					Assert.Contains ("#" + pages [i + 1], phone.Open (pages [i]));
 				Assert.Contains ("toast: Press back again to exit", phone.Do ("back"));
+				phone.Open ("Schedule");
+				Assert.Contains ("toast: Press back again to exit", phone.Do ("back"));
 				Assert.True (phone.Device.Running);
 				phone.Do ("back");
 				Assert.False (phone.Device.Running);

@@ -75,11 +75,12 @@ namespace Tests
 		public void LogEditorLimitsCompletionToWhatTheOtherLogsLeave ()
 		{
 			using (var phone = new Phone ()) {
+				phone.Server.TaskLogs [0].Completion = 55;
 				OpenTask (phone, "Install shelves");
 				var logs = phone.Do ("tap tdLogs");
-				Assert.Contains ("SeekBar#editTask_action_bg_taskCompletion 40/40", phone.Do ("tap taskdetailfooterbar", "seek editTask_action_bg_taskCompletion 50"));
+				Assert.Contains ("SeekBar#editTask_action_bg_taskCompletion 25/25", phone.Do ("tap taskdetailfooterbar", "seek editTask_action_bg_taskCompletion 50"));
 				phone.Do ("back");
-				Assert.Contains ("SeekBar#editTask_action_bg_taskCompletion 40/80", phone.Do ("item taskloglist " + Phone.Row (logs, "\"40%\"")));
+				Assert.Contains ("SeekBar#editTask_action_bg_taskCompletion 55/80", phone.Do ("item taskloglist " + Phone.Row (logs, "\"55%\"")));
 			}
 		}
 

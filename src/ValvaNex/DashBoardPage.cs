@@ -41,6 +41,8 @@ namespace ValvaNex
 			((StartUpActivity)context).SetMenuToMenuBtn ();
 			ov.loadSchedules ();
 			his.initializeChart ();
+			if (hisBtn.Selected)
+				HandleTabButtonClick (hisBtn, EventArgs.Empty);
 		}
 
 		void HandleTabButtonClick (object sender, EventArgs e)
@@ -117,6 +119,7 @@ namespace ValvaNex
 						foreach (ComplexItem ci in selected) {
 							((ComplexItemAdapter)lv.Adapter).items.Remove(ci);
 						}
+						selected.Clear ();
 						cont.RunOnUiThread(delegate{
 							((ComplexItemAdapter)lv.Adapter).NotifyDataSetChanged();
 							numToSched = ((ComplexItemAdapter)lv.Adapter).items.Count+String.Empty;
@@ -187,6 +190,7 @@ namespace ValvaNex
 						}
 					}
 					cont.RunOnUiThread(delegate{
+						selected.Clear ();
 						lv.Adapter = new ComplexItemAdapter(cont,ret);
 						Helper.SetDivider(lv);
 						

@@ -123,6 +123,7 @@ namespace ValvaNex
 		void Show(Page page)
 		{
 			current = page;
+			backTwice = false;
 			page.loadPage();
 		}
 

@@ -163,6 +163,11 @@ namespace ValvaNex
 
             SetBackButtonDefault();
 
+            if (per >= 100)
+                progress.Max = 0;
+            else
+                progress.Max = 100 - per;
+
             if (c != null) 
             {
                 taskLogName = c.JobTitle;
@@ -186,11 +191,6 @@ namespace ValvaNex
                 progress.Progress = 50;
                 task = c;
             }
-
-            if (per >= 100)
-                progress.Max = 0;
-            else
-                progress.Max = 100 - per;
         }
 
         public void ShowDialog(int id)

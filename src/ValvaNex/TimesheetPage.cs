@@ -117,6 +117,7 @@ namespace ValvaNex
 			{
 				timesheetId = selected == null ? 0 : selected.timesheetId,
 				companyId = (int)company.SelectedItemId,
+				taskId = selected == null ? 0 : selected.taskId,
 				taskName = taskName.Text,
 				desc = desc.Text,
 				isOnsite = onsite.Checked,

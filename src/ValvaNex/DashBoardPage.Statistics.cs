@@ -9,20 +9,19 @@ namespace ValvaNex
 		/// and the four weeks rows that the chart reads by their Label, LastMonth and ThisMonth
 		/// keys.
 		/// </summary>
-		private void finishLoadingStatics(bool isComp, string content)
+		private void finishLoadingStatics (bool isComp, string content)
 		{
-			Helper.Finish();
-			if (!isComp)
-			{
-				Helper.msg(context, "Timed out, please check your internet connection");
+			Helper.Finish ();
+			if (!isComp) {
+				Helper.msg (context, "Timed out, please check your internet connection");
 				return;
 			}
-			JsonValue data = JsonValue.Parse(content);
-			JsonArray weeks = (JsonArray)data["Weeks"];
-			int month = (int)data["HoursThisMonth"];
-			int week = (int)data["HoursThisWeek"];
-			int allowed = (int)data["AllowedHoursPerWeek"];
-			context.RunOnUiThread(() => his.BindData(weeks, month, week, allowed));
+			JsonValue data = JsonValue.Parse (content);
+			JsonArray weeks = (JsonArray)data ["Weeks"];
+			int month = (int)data ["HoursThisMonth"];
+			int week = (int)data ["HoursThisWeek"];
+			int allowed = (int)data ["AllowedHoursPerWeek"];
+			context.RunOnUiThread (() => his.BindData (weeks, month, week, allowed));
 		}
 	}
 }

@@ -21,8 +21,6 @@ namespace ValvaNex
 		{
 			base.OnCreate(bundle);
 			MainApplication.baseContext = this;
-			PushClient.CheckDevice(this);
-			PushClient.CheckManifest(this);
 			PushClient.Register(this, PushHandlerBroadcastReceiver.SENDER_IDS);
 
 			LocalUser lu = Helper.db.getUser();

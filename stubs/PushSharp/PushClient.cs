@@ -53,10 +53,6 @@ namespace PushSharp.Client
 			return (PushHandlerServiceBase)Activator.CreateInstance (receiver.BaseType.GetGenericArguments () [0]);
 		}
 
-		public static void CheckDevice (Context context) { }
-
-		public static void CheckManifest (Context context) { }
-
 		public static void Register (Context context, params string[] senderIds)
 		{
 			device = Device.Current;

@@ -50,13 +50,14 @@ namespace Tests
 		public void LibraryEncodesPasswordsChecksEmailsAndKeepsOneUserRow ()
 		{
 			Assert.Equal ("staff123", Other._Other (Other.Other_ ("staff123")));
+			Assert.Equal (string.Empty, Other._Other ("staff123"));
 			Assert.True (Validations.TestEmailRegex ("anna.berg@example.com"));
 			Assert.False (Validations.TestEmailRegex ("anna.berg@example"));
 			var db = new DBImpl (Path.GetTempFileName ());
 			var permission = new UserPermission { isProjectEnabled = true };
 			db.InsertUser (1, "anna.berg@example.com", "token", "127.0.0.1", permission);
-			Assert.Null (db.InsertUser (2, "ben.cole@example.com", "other", "127.0.0.1", permission));
-			Assert.Equal (1, db.getUser ().userId);
+			Assert.Equal (2, db.InsertUser (2, "ben.cole@example.com", "other", "127.0.0.1", permission).userId);
+			Assert.Equal (2, db.getUser ().userId);
 			Assert.Equal (1, db.Table<LocalUser> ().Count ());
 			Assert.True (db.UserLogout ());
 			Assert.False (db.UserLogout ());

@@ -22,6 +22,9 @@ namespace Tests
 				Assert.Contains ("WeekCalendar " + today, week);
 				Assert.Contains ("toast: Sweep and hose down", phone.Do ("appointment " + Phone.Row (week, "Clean loading dock")));
 				Assert.Contains ("MonthCalendar", phone.Do ("tap bCompose"));
+				// Six years: enough for steps of 30 days to skip or repeat a month from any day.
+				for (int i = 1; i <= 72; i++)
+					Assert.Contains ("MonthCalendar " + DateTime.Today.AddMonths (i).ToString ("MMMM yyyy"), phone.Do ("tap bNext"));
 			}
 		}
 

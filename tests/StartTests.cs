@@ -1,6 +1,7 @@
 using System.Linq;
 using Android.App;
 using Android.Content;
+using PushNotification;
 using PushSharp.Client;
 using ValvaNex;
 using Xunit;
@@ -10,6 +11,15 @@ namespace Tests
 	/// <summary>Start, login, the menu and push messages.</summary>
 	public class StartTests
 	{
+		/// <summary>The app's push service, handed a message as GCM hands it one.</summary>
+		class Push : PushHandlerService
+		{
+			public void Deliver (Intent intent)
+			{
+				OnMessage (Application.Context, intent);
+			}
+		}
+
 		[Fact]
 		public void LauncherShowsLoginAndAStoredUserOpensTheMainScreenWithFreshPermissions ()
 		{
@@ -68,6 +78,8 @@ namespace Tests
 				Assert.Contains ("notification: @rensato_logo Mframework: Shift moved to 10:00", phone.Do ("push Shift moved to 10:00"));
 				var prefs = Application.Context.GetSharedPreferences (Application.Context.PackageName, FileCreationMode.Private);
 				Assert.Equal ("Shift moved to 10:00", prefs.GetString ("last_msg", null).Trim ());
+				new Push ().Deliver (new Intent (Application.Context, typeof (PushHandlerService)).PutExtra ("collapse_key", "roster"));
+				Assert.Equal ("", prefs.GetString ("last_msg", null).Trim ());
 				var main = phone.Device.Activity;
 				Assert.Contains ("== StartUpActivity", phone.Do ("notification"));
 				Assert.NotSame (main, phone.Device.Activity);

@@ -68,6 +68,8 @@ namespace Tests
 				phone.Wait ("Brackets fixed");
 				Assert.Contains (phone.Server.TaskLogs, l => l.Name == "Brackets fixed" && l.Completion == 10 && l.TaskId == 5);
 				Assert.Equal (70, phone.Server.Completion (phone.Task (5)));
+				phone.Server.TaskLogs.Add (null);
+				Assert.Contains ("NO TASK LOG HAS BEEN FOUND", phone.Do ("tap tdLogs"));
 			}
 		}
 

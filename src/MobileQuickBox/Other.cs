@@ -107,8 +107,8 @@ namespace MobileQuickBox
             }
             catch (Exception excep)
             {
-                // if any exception is thrown, its message is returned
-                strTxt = excep.Message;
+                // if any exception is thrown, nothing was decrypted: an empty string is returned
+                strTxt = string.Empty;
             }
             return strTxt; // will return the decrypted Text
         }

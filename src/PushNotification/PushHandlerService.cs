@@ -54,7 +54,7 @@ namespace PushNotification
 
             if (intent != null && intent.Extras != null)
             {
-                msg.AppendLine(intent.Extras.Get ("message").ToString ());
+                msg.AppendLine(intent.GetStringExtra ("message"));
             }
 
             var prefs = GetSharedPreferences(context.PackageName, FileCreationMode.Private);

@@ -39,8 +39,10 @@ namespace QuavaRia
 			// inserting.
 			if(count > 0) {
 				// UpdateUser matches by userId, so a different user logging in gets null back and
-				// nothing is stored.
-				return UpdateUser(userId, email, accessToken, server, u);
+				// takes the row's place below.
+				LocalUser p = UpdateUser(userId, email, accessToken, server, u);
+				if (p != null)
+					return p;
 			}
 			var lu = new LocalUser {
 				userId = userId,

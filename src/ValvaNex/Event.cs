@@ -186,12 +186,12 @@ namespace ValvaNex
             Button back = view.FindViewById<Button>(Resource.Id.aviCalsBack);
             back.Click += delegate(object s, EventArgs e)
             {
-                // The arrows step by a day (or week) when the day view is visible, otherwise by 30
-                // days. Example: from 31 January a step lands on 2 March, skipping February.
+                // The arrows step by a day (or week) when the day view is visible, otherwise by one
+                // calendar month.
                 if (weekCal.Visibility == ViewStates.Visible)
                     weekCal.Date = weekCal.Date.AddDays(weekCal.IsDayCalendar ? -1 : -7);
                 else
-                    monthCal.Date = monthCal.Date.AddDays(-30);
+                    monthCal.Date = monthCal.Date.AddMonths(-1);
             };
 
 
@@ -201,7 +201,7 @@ namespace ValvaNex
                 if (weekCal.Visibility == ViewStates.Visible)
                     weekCal.Date = weekCal.Date.AddDays(weekCal.IsDayCalendar ? 1 : 7);
                 else
-                    monthCal.Date = monthCal.Date.AddDays(30);
+                    monthCal.Date = monthCal.Date.AddMonths(1);
             };
 
             weekCal.DateChanged += delegate(object s, EventArgs e)
@@ -242,10 +242,9 @@ namespace ValvaNex
             foreach (Availability avi in abs)
             {
                 // Keeps any availability that overlaps the window [start, end): one ending exactly
-                // at start is still shown, one starting exactly at end is not. Example: a
-                // 09:00–17:00 entry is returned for a day window that begins at 17:00 the same
-                // day.
-                if ((avi.End >= start) && (avi.Start < end))
+                // at start or starting exactly at end is not shown. Example: a 17:00–00:00 entry
+                // is not returned for the next day's window.
+                if ((avi.End > start) && (avi.Start < end))
                     list.Add(avi);
             }
             return list;

@@ -97,9 +97,8 @@ namespace ValvaNex
                 }
                 else
                 {
-                    // Steps 30 days rather than one calendar month, so repeated paging can drift;
-                    // from 31 January it lands on 2 March.
-                    monthCal.Date = monthCal.Date.AddDays(-30);
+                    // Steps one calendar month, so no month is skipped or shown twice.
+                    monthCal.Date = monthCal.Date.AddMonths(-1);
                 }
               
             };
@@ -113,7 +112,7 @@ namespace ValvaNex
                 }
                 else
                 {
-                    monthCal.Date = monthCal.Date.AddDays(30);
+                    monthCal.Date = monthCal.Date.AddMonths(1);
                 }
             };
 
@@ -149,9 +148,9 @@ namespace ValvaNex
             List<Availability> filter = new List<Availability>();
             foreach (Availability avail in abs)
             {
-                // Keeps items that overlap the range: ending at or after start and beginning
-                // before end. An item ending exactly at start is still included.
-                if (avail.End >= start && avail.Start < end)
+                // Keeps items that overlap the range: ending after start and beginning before
+                // end. An item ending exactly at start is left out.
+                if (avail.End > start && avail.Start < end)
                 {
                     filter.Add(avail);
                 }

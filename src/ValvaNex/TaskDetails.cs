@@ -145,9 +145,9 @@ namespace ValvaNex
 			}
 			Helper.Finish ();
 			List<TaskItem> list = new List<TaskItem> ();
-			// Unlike the comments callback, there is no "Request Error" check before parsing, so
-			// any non-JSON body throws here.
-			if (!string.IsNullOrEmpty (content)) {
+			// As in the comments callback, a body that contains "Request Error" is treated as an
+			// empty list instead of being parsed as JSON.
+			if (!string.IsNullOrEmpty (content) && !content.Contains("Request Error")) {
 				JArray arr = JArray.Parse (content);
 				foreach (var obj in arr) {
 					JObject o = (JObject)obj;

@@ -174,8 +174,7 @@ namespace ValvaNex
 			}
 		}
 		public void SurfaceDestroyed(ISurfaceHolder holder) {
-			camera.StopPreview ();
-			camera.Release ();
+			Stop ();
 			camera = null;
 		}
 		
@@ -222,7 +221,9 @@ namespace ValvaNex
 		}
 
 		public void SurfaceChanged(ISurfaceHolder holder, Android.Graphics.Format format, int w, int h) {
-
+			// A camera whose setup failed in SurfaceCreated is null and gets no preview.
+			if (camera == null)
+				return;
 			Android.Hardware.Camera.Parameters parameters = camera.GetParameters();
 			System.Collections.Generic.IList<Android.Hardware.Camera.Size> sizes = parameters.SupportedPreviewSizes;
 			Android.Hardware.Camera.Size optimalSize = GetOptimalPreviewSize(sizes, w, h);
@@ -232,7 +233,8 @@ namespace ValvaNex
 			camera.StartPreview ();
 		}
 		public void TakePicture(Android.Hardware.Camera.IPictureCallback callback) {
-			camera.TakePicture (null, null, callback);
+			if (camera != null)
+				camera.TakePicture (null, null, callback);
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace ValvaNex
 		TaskEdit te;
 		TaskItem task;
 		TaskDetails parent;
-		List<TaskItem> logList;
+		List<TaskItem> logList = new List<TaskItem> ();
 		/// <summary>
 		/// Initializes a new instance of the <see cref="TaskLogs"/> class.
 		/// </summary>
@@ -43,7 +43,7 @@ namespace ValvaNex
 				// The completions of all logs already listed are summed and passed to the editor,
 				// so a new log is judged against the progress the task already has.
 				var logProgress = 0;
-				// logList is only set by updateList, so a tap before the first load fails here.
+				// Before the first updateList, logList is empty and the new log starts from 0.
 				foreach(var s in logList)
 					logProgress += s.completion;
 				te.loadPage(new TaskItem(){itemID = this.parent.task.itemID}, parent, logProgress);

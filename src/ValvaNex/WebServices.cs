@@ -118,6 +118,7 @@ namespace ValvaNex
             // The Update and Submit timesheet methods differ only in endpoint: this one targets an
             // existing check-in, while SubmitNewTimesheet creates one.
             var request = new RestRequest("/RosterUpdateCheckInWithTimesheet/{id}/{pass}", Method.POST);
+            request.Timeout = timeout;
             
 			request.AddUrlSegment("id", id);
             request.AddUrlSegment("pass", pass);
@@ -149,6 +150,7 @@ namespace ValvaNex
    
 			var restClient = new RestClient(web_url);
 			var request = new RestRequest("/RosterCheckInWithTimesheet/{id}/{pass}", Method.POST);
+			request.Timeout = timeout;
             request.AddUrlSegment("id", id);
             request.AddUrlSegment("pass", pass);
             request.RequestFormat = DataFormat.Json;
@@ -386,6 +388,7 @@ namespace ValvaNex
             }
 			var restClient = new RestClient(web_url);
 			var request = new RestRequest("/RosterCheckInSchedule/{id}/{pass}", Method.POST);
+			request.Timeout = timeout;
 			request.AddUrlSegment ("id", id);
             request.AddUrlSegment("pass", systemToken);
 			request.RequestFormat = DataFormat.Json;

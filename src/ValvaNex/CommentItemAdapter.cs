@@ -54,7 +54,7 @@ namespace ValvaNex
         {
             Comment item = items[position];
             View view = convertView ?? context.LayoutInflater.Inflate(Resource.Layout.TaskItemLayout, parent, false);
-            Helper.SetFontUlt((ViewGroup)view);
+            Helper.SetFontForAll((ViewGroup)view);
 
             ((TextView)Helper.GetViewFor(view, Resource.Id.TaskTitle)).Text = item.Commentor;
             ((TextView)Helper.GetViewFor(view, Resource.Id.TaskText1)).Text = item.Content;

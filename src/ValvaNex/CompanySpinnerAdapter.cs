@@ -50,10 +50,10 @@ namespace ValvaNex
         public override View GetDropDownView(Int32 position, View convertView, ViewGroup parent)
         {
             //Provides the view when expanded, set the properties of the view individually, or copy the type of view from above same as below with a new text item.
-            LinearLayout view1 = new LinearLayout(context);
+            LinearLayout row = new LinearLayout(context);
             // Each dropdown row is as wide as the parent and 60 pixels tall.
-            view1.LayoutParameters = new AbsListView.LayoutParams(parent.Width, 60);
-            view1.SetPadding(15, 5, 5, 5);
+            row.LayoutParameters = new AbsListView.LayoutParams(parent.Width, 60);
+            row.SetPadding(15, 5, 5, 5);
 
             TextView view = new TextView(context);
             //replace the default font for all
@@ -62,10 +62,10 @@ namespace ValvaNex
             view.SetTextColor(Color.Black);
             view.SetTextSize(Android.Util.ComplexUnitType.Sp, 12);
             view.Text = comps[position].companyName;
-            view1.SetGravity(GravityFlags.CenterVertical);
-            view1.AddView(view);
+            row.SetGravity(GravityFlags.CenterVertical);
+            row.AddView(view);
 
-            return view1;
+            return row;
         }
 
         public override long GetItemId(int position)

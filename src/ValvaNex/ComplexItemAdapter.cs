@@ -43,7 +43,7 @@ namespace ValvaNex
         {
             ComplexItem item = items[position];
             View view = convertView ?? context.LayoutInflater.Inflate(Resource.Layout.TaskItemLayout, parent, false);
-            Helper.SetFontUlt((ViewGroup)view);
+            Helper.SetFontForAll((ViewGroup)view);
 
             ((TextView)Helper.GetViewFor(view, Resource.Id.TaskTitle)).Text = item.JobTitle;
             ((TextView)Helper.GetViewFor(view, Resource.Id.TaskText1)).Text = item.JobTime;

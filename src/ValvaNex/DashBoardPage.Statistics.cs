@@ -9,7 +9,7 @@ namespace ValvaNex
 		/// and the four weeks rows that the chart reads by their Label, LastMonth and ThisMonth
 		/// keys.
 		/// </summary>
-		private void finishLoadingStatics (bool isComp, string content)
+		private void finishLoadingStatistics (bool isComp, string content)
 		{
 			Helper.Finish ();
 			if (!isComp) {

@@ -59,7 +59,7 @@ namespace ValvaNex
 				ovPage.Visibility = ViewStates.Invisible;
 				hisPage.Visibility = ViewStates.Visible;
 
-				WebServices.GetWorkingHoursStatics(MainApplication.systemUserId+String.Empty,Other._Other (MainApplication.systemAccessToken), new WebServices.wsCallback(finishLoadingStatics));
+				WebServices.GetWorkingHoursStatistics(MainApplication.systemUserId+String.Empty,Other._Other (MainApplication.systemAccessToken), new WebServices.wsCallback(finishLoadingStatistics));
 			}
 		}
 
@@ -148,10 +148,10 @@ namespace ValvaNex
 				if(isComplete)
 				{
 					Helper.Finish ();
-					List<string> TV = new List<string>()
+					List<string> hiddenStatuses = new List<string>()
 					{
 						"4", "7", "11", "10","3"
-					};//task Statues
+					};//task statuses
 					List<ComplexItem> ret = new List<ComplexItem>();
 					if(!String.IsNullOrEmpty(content))
 					{
@@ -159,9 +159,9 @@ namespace ValvaNex
 							
 						foreach(JsonObject o in jData)
 						{
-							string Tstatues = o["Status"].ToString().Trim(new char[]{'\"'});
+							string status = o["Status"].ToString().Trim(new char[]{'\"'});
 							
-							if(TV.Contains(Tstatues))
+							if(hiddenStatuses.Contains(status))
 							{
 								continue;
 							}
@@ -181,7 +181,7 @@ namespace ValvaNex
 									" - " + Helper.ConvertJsonStringToDateTime(o["EndDate"].ToString()).ToString("HH:mm"),
 									Priority = int.Parse (o["Priority"].ToString().Trim(new char[]{'\"'})),
 
-									Selected = Tstatues.Equals("10"),
+									Selected = status.Equals("10"),
 									itemID = int.Parse(o["TaskId"].ToString().Trim(new char[]{'\"'}))
 							 	   
 								};

@@ -41,7 +41,7 @@ namespace ValvaNex
             newAviPage = view.FindViewById<LinearLayout>(Resource.Id.newAviPage);
             allAviPage = view.FindViewById<LinearLayout>(Resource.Id.allAviPage);
 
-            SetTabBar(Resource.Drawable.folder, Resource.Drawable.calendar_lost, "ADD NEW", "AVAILABILITY");;
+            SetTabBar(Resource.Drawable.folder, Resource.Drawable.calendar_lost, "ADD NEW", "AVAILABILITY");
             addNew.Selected = true;
             allAvi.Selected = false;
 
@@ -142,12 +142,12 @@ namespace ValvaNex
         private void InitializeCalender()
         {
             FrameLayout calBg = view.FindViewById<FrameLayout>(Resource.Id.calendarBackground);
-            Button doneBen = view.FindViewById<Button>(Resource.Id.aviCalsBackDay);
-            doneBen.Click += (object a, EventArgs b) =>
+            Button doneBtn = view.FindViewById<Button>(Resource.Id.aviCalsBackDay);
+            doneBtn.Click += (object a, EventArgs b) =>
             {
                 monthCal.Visibility = ViewStates.Visible;
                 weekCal.Visibility = ViewStates.Gone;
-                doneBen.Visibility = ViewStates.Gone;
+                doneBtn.Visibility = ViewStates.Gone;
             };
 
             abs = new List<Availability>();
@@ -162,16 +162,16 @@ namespace ValvaNex
                 object selectedItem = weekCal.SelectedItem;
                 if (selectedItem != null)
                 {
-                    Availability task2 = selectedItem as Availability;
-                    // SelectedItem is assumed to be an Availability. Any other type makes task2
-                    // null and throws here.
-                    if (task2.Comment == null)
+                    Availability availability = selectedItem as Availability;
+                    // SelectedItem is assumed to be an Availability. Any other type makes
+                    // availability null and throws here.
+                    if (availability.Comment == null)
                     {
                         Helper.msg(context, "No comment was left");
                     }
                     else
                     {
-                        Helper.msg(context, task2.Comment);
+                        Helper.msg(context, availability.Comment);
                     }
                 }
                 else
@@ -217,10 +217,10 @@ namespace ValvaNex
             monthCal.Date = DateTime.Now;
             monthCal.DateClicked += delegate(object a, EventArgs b)
             {
-                doneBen.Visibility = ViewStates.Visible;
+                doneBtn.Visibility = ViewStates.Visible;
                 monthCal.Visibility = ViewStates.Gone;
                 weekCal.Visibility = ViewStates.Visible;
-                // Switches from month to the day view of the clicked date. doneBen is the only way
+                // Switches from month to the day view of the clicked date. doneBtn is the only way
                 // back to the month view.
                 weekCal.Date = monthCal.SelectedDate.Value;
             };
@@ -402,7 +402,7 @@ namespace ValvaNex
             if (isComp)
             {
                 Helper.Finish();
-                int figure = 0;
+                int groupID = 0;
                 // Replaces the whole list on every load. The calendars read abs through
                 // GetAppointments, so they only see the new data after their DataSource is set
                 // again below.
@@ -435,8 +435,8 @@ namespace ValvaNex
                     // Colour groups cycle 1..7 in start order, so the eighth distinct day reuses
                     // group 1. The counter still advances on same-day entries, so the next new day
                     // skips the numbers those entries used.
-                    figure = figure == 7 ? 1 : figure + 1;
-                    abs[i].ColorGroup = figure;
+                    groupID = groupID == 7 ? 1 : groupID + 1;
+                    abs[i].ColorGroup = groupID;
                     // Entries on the same calendar date as the one before share its colour. This
                     // only groups neighbours because the list was sorted by Start just above.
                     if (i != 0)
@@ -557,9 +557,9 @@ namespace ValvaNex
 
                     // The stored credential is derived from the access token and not kept as
                     // received. Other requests turn it back with _Other.
-                    string emailHash = MobileQuickBox.Other.Other_(rAccessToken) ;
+                    string encodedToken = MobileQuickBox.Other.Other_(rAccessToken) ;
 
-                    Helper.LoginUser(rid, rEmail, emailHash, serverAddr);
+                    Helper.LoginUser(rid, rEmail, encodedToken, serverAddr);
 
                     // Restarts StartUpActivity with the Login flag and finishes the login screen,
                     // so back does not return to it.

@@ -73,7 +73,7 @@ namespace ValvaNex
 		/// <summary>
 		/// Sets the custom font on every TextView under the group; a null group is ignored.
 		/// </summary>
-		public static void SetFontUlt(ViewGroup g)
+		public static void SetFontForAll(ViewGroup g)
 		{
 			if (g == null)
 				return;
@@ -83,7 +83,7 @@ namespace ValvaNex
 				if (v is TextView)
 					SetFont((TextView)v);
 				else if (v is ViewGroup)
-					SetFontUlt((ViewGroup)v);
+					SetFontForAll((ViewGroup)v);
 			}
 		}
 

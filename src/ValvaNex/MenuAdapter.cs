@@ -42,7 +42,7 @@ namespace ValvaNex
         {
             MenuItem item = items[position];
             View view = convertView ?? context.LayoutInflater.Inflate(Resource.Layout.menu_item, parent, false);
-            Helper.SetFontUlt((ViewGroup)view);
+            Helper.SetFontForAll((ViewGroup)view);
 
             ((ImageView)Helper.GetViewFor(view, Resource.Id.menuIcon)).SetImageResource(item.Image);
             ((TextView)Helper.GetViewFor(view, Resource.Id.menuTitle)).Text = context.GetString(item.Title);

@@ -120,7 +120,7 @@ namespace ValvaNex
             if (string.IsNullOrEmpty(taskToTime))
                 tt = "00:00";
 
-            var pp = new
+            var newTask = new
             {
                 taskLogName = taskName,
                 description = taskDesc,
@@ -132,7 +132,7 @@ namespace ValvaNex
                 projectId = projId
             };
 
-            WebServices.AddTask(MainApplication.systemUserId + string.Empty, MobileQuickBox.Other._Other(MainApplication.systemAccessToken), pp, finishAddingTask);
+            WebServices.AddTask(MainApplication.systemUserId + string.Empty, MobileQuickBox.Other._Other(MainApplication.systemAccessToken), newTask, finishAddingTask);
         }
 
         private void finishAddingTask(bool isComp, string content)

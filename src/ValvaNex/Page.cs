@@ -31,9 +31,9 @@ namespace ValvaNex
 		}
 		public void SetActionButtonDefault (string text)
 		{
-			Button tab1 = view.FindViewById<Button> (Resource.Id.actionbutton_text);
-			tab1.Text = text;
-			tab1.Click+= HandleDefaultButtonAction;
+			Button actionBtn = view.FindViewById<Button> (Resource.Id.actionbutton_text);
+			actionBtn.Text = text;
+			actionBtn.Click+= HandleDefaultButtonAction;
 		}
 		public virtual void HandleDefaultButtonAction (object sender, EventArgs e)
 		{
@@ -49,9 +49,9 @@ namespace ValvaNex
 		}
 		public void SetBackButtonDefault ()
 		{
-			DefaulfButtonPressed();
+			DefaultButtonPressed();
 		}
-		public virtual void DefaulfButtonPressed ()
+		public virtual void DefaultButtonPressed ()
 		{
 			((StartUpActivity)context).SetMenuToBackBtn();
 
@@ -63,7 +63,7 @@ namespace ValvaNex
 		}
 		public void SetFonts()
 		{
-			Helper.SetFontUlt(view.FindViewById<LinearLayout>(Resource.Id.item_panel));
+			Helper.SetFontForAll(view.FindViewById<LinearLayout>(Resource.Id.item_panel));
 		}
 	}
 }

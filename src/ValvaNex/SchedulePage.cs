@@ -45,13 +45,13 @@ namespace ValvaNex
         /// </summary>
         private void InitializeCalender()
         {
-            var doneBen = view.FindViewById<Button>(Resource.Id.bCompose);
+            var doneBtn = view.FindViewById<Button>(Resource.Id.bCompose);
             // Returns from the week/day view to the month view and hides this button again.
-            doneBen.Click += delegate
+            doneBtn.Click += delegate
             {
                 monthCal.Visibility = ViewStates.Visible;
                 weekCal.Visibility = ViewStates.Gone;
-                doneBen.Visibility = ViewStates.Gone;
+                doneBtn.Visibility = ViewStates.Gone;
             };
 
             abs = new List<Availability>();
@@ -70,14 +70,14 @@ namespace ValvaNex
                 var picked = weekCal.SelectedItem;
                 if (picked != null)
                 {
-                    var temp = picked as Availability;
-                    if (temp.Comment == null)
+                    var avail = picked as Availability;
+                    if (avail.Comment == null)
                     {
                         Helper.msg(context, "No comment was left");
                     }
                     else
                     {
-                        Helper.msg(context, temp.Comment);
+                        Helper.msg(context, avail.Comment);
                     }
                 }
                 else
@@ -116,7 +116,7 @@ namespace ValvaNex
                 }
             };
 
-            placeHolder.AddView(weekCal, new LinearLayout.LayoutParams(-1, -1));
+            placeHolder.AddView(weekCal, new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent));
 
             monthCal = new MonthCalendar(context);
             monthCal.DataSource = this;
@@ -128,7 +128,7 @@ namespace ValvaNex
 
                 // Opens the week view on the day tapped in the month view.
                 weekCal.Date = (DateTime)monthCal.SelectedDate;
-                doneBen.Visibility = ViewStates.Visible;
+                doneBtn.Visibility = ViewStates.Visible;
             };
 
             monthCal.Visibility = ViewStates.Visible;
@@ -140,7 +140,7 @@ namespace ValvaNex
             monthCal.DataSource = this;
             title.Text = monthCal.Date.ToString("MMMM, yyyy").ToUpper();
 
-            placeHolder.AddView(monthCal, new LinearLayout.LayoutParams(-1, -1));
+            placeHolder.AddView(monthCal, new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.MatchParent));
         }
 
         public IEnumerable GetAppointments(DateTime start, DateTime end)
@@ -210,8 +210,8 @@ namespace ValvaNex
                 // to them.
                 abs.Clear();
 
-                JsonValue temp = JsonObject.Parse(content);
-                foreach (JsonObject data in temp)
+                JsonValue tasks = JsonObject.Parse(content);
+                foreach (JsonObject data in tasks)
                 {
                     Availability avail = new Availability();
                     // The JSON text is trimmed before date conversion, while the text fields below

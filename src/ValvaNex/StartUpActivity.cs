@@ -157,7 +157,7 @@ namespace ValvaNex
 			menuList.Visibility = menuList.Visibility == ViewStates.Visible ? ViewStates.Gone : ViewStates.Visible;
 		}
 
-		public static void TempleToggleMenu()
+		public static void ToggleMainMenu()
 		{
 			if (instance != null)
 				instance.ToggleMenu();

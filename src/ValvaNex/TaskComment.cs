@@ -88,14 +88,14 @@ namespace ValvaNex
         {
             Helper.Processing(con, string.Empty);
             Helper.msg(con, "Adding Comments");
-            var pp = new
+            var newComment = new
             {
                 taskId = taskId,
                 tark_user_id = MainApplication.systemUserId,
                 content = comment
             };
 
-            WebServices.AddComment(MainApplication.systemUserId + string.Empty, MobileQuickBox.Other._Other(MainApplication.systemAccessToken), pp, finishSubmitComment);
+            WebServices.AddComment(MainApplication.systemUserId + string.Empty, MobileQuickBox.Other._Other(MainApplication.systemAccessToken), newComment, finishSubmitComment);
         }
 
        private void finishSubmitComment (bool isComp, string content)

@@ -111,7 +111,7 @@ namespace ValvaNex
             if (string.IsNullOrEmpty(timeTo))
                 tt = "00:00";
 
-            var pp = new
+            var taskLog = new
             {
                 taskLogName = taskLogName,
                 description = taskDesc,
@@ -125,12 +125,12 @@ namespace ValvaNex
 
             if (task.taskLogId == 0)
             {
-                WebServices.AddTaskLog(MainApplication.systemUserId + string.Empty, MobileQuickBox.Other._Other(MainApplication.systemAccessToken), pp, finishEditingATaskLog);
+                WebServices.AddTaskLog(MainApplication.systemUserId + string.Empty, MobileQuickBox.Other._Other(MainApplication.systemAccessToken), taskLog, finishEditingATaskLog);
             }
 
             else
             {
-                WebServices.UpdateTaskLog(MainApplication.systemUserId + string.Empty, MobileQuickBox.Other._Other(MainApplication.systemAccessToken), pp, finishEditingATaskLog);
+                WebServices.UpdateTaskLog(MainApplication.systemUserId + string.Empty, MobileQuickBox.Other._Other(MainApplication.systemAccessToken), taskLog, finishEditingATaskLog);
             }
         }
 

@@ -76,7 +76,7 @@ namespace ValvaNex
 			takeBtn.Text = "Tap to capture";
 			imgCp.Click += CapturePicture;
 			cameraView.BringChildToFront (takeBtn);
-			StartUpActivity.TempleToggleMenu();
+			StartUpActivity.ToggleMainMenu();
 		}
 		private void CapturePicture(Object sender, EventArgs e)
 		{
@@ -85,7 +85,7 @@ namespace ValvaNex
 			imgCp.Click += HandleTakePhoto;
 			takeBtn.Text = "Tap to take again";
 			cameraView.BringChildToFront (takeBtn);
-			StartUpActivity.TempleToggleMenu();
+			StartUpActivity.ToggleMainMenu();
 		}
 
 		/// <summary>

@@ -42,7 +42,7 @@ namespace ValvaNex
         {
             TaskItem item = items[position];
             View view = convertView ?? context.LayoutInflater.Inflate(Resource.Layout.TaskItemLayout, parent, false);
-            Helper.SetFontUlt((ViewGroup)view);
+            Helper.SetFontForAll((ViewGroup)view);
 
             ((TextView)Helper.GetViewFor(view, Resource.Id.TaskTitle)).Text = item.JobTitle;
             ((TextView)Helper.GetViewFor(view, Resource.Id.TaskText1)).Text = item.DateText;

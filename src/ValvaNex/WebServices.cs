@@ -196,7 +196,7 @@ namespace ValvaNex
 			});
 		}
 
-        public static void GetWorkingHoursStatics(string id, string systemToken, wsCallback callback)
+        public static void GetWorkingHoursStatistics(string id, string systemToken, wsCallback callback)
         {
             if (!isInternetAvailable())
             {

@@ -21,7 +21,7 @@ namespace PushNotification
     public class PushHandlerService : PushHandlerServiceBase
     {
         public PushHandlerService()
-            : base(PushNotification.PushHandlerBroadcastReceiver.SENDER_IDS)
+            : base(PushHandlerBroadcastReceiver.SENDER_IDS)
         {
 
         }
@@ -31,7 +31,7 @@ namespace PushNotification
         /// </summary>
         protected override void OnRegistered(Context context, string registrationId)
         {
-            Log.Verbose(PushNotification.PushHandlerBroadcastReceiver.TAG, "GCM Registered: " + registrationId);
+            Log.Verbose(PushHandlerBroadcastReceiver.TAG, "GCM Registered: " + registrationId);
             MainApplication.deviceToken = registrationId;
         }
         /// <summary>
@@ -41,14 +41,14 @@ namespace PushNotification
         /// </summary>
         protected override void OnUnRegistered(Context context, string registrationId)
         {
-            Log.Verbose(PushNotification.PushHandlerBroadcastReceiver.TAG, "GCM Unregistered: " + registrationId);
+            Log.Verbose(PushHandlerBroadcastReceiver.TAG, "GCM Unregistered: " + registrationId);
         }
         /// <summary>
         /// Occurs when message received.
         /// </summary>
         protected override void OnMessage(Context context, Intent intent)
         {
-            Log.Info(PushNotification.PushHandlerBroadcastReceiver.TAG, "GCM Message Received!");
+            Log.Info(PushHandlerBroadcastReceiver.TAG, "GCM Message Received!");
 
             var msg = new StringBuilder();
 
@@ -70,7 +70,7 @@ namespace PushNotification
         /// </summary>
         protected override bool OnRecoverableError(Context context, string errorId)
         {
-            Log.Warn(PushNotification.PushHandlerBroadcastReceiver.TAG, "Recoverable Error: " + errorId);
+            Log.Warn(PushHandlerBroadcastReceiver.TAG, "Recoverable Error: " + errorId);
             return base.OnRecoverableError(context, errorId);
         }
         /// <summary>
@@ -78,7 +78,7 @@ namespace PushNotification
         /// </summary>
         protected override void OnError(Context context, string errorId)
         {
-            Log.Error(PushNotification.PushHandlerBroadcastReceiver.TAG, "GCM Error: " + errorId);
+            Log.Error(PushHandlerBroadcastReceiver.TAG, "GCM Error: " + errorId);
         }
 
         /// <summary>
@@ -102,8 +102,7 @@ namespace PushNotification
             notification.SetLatestEventInfo(this, title, desc, PendingIntent.GetActivity(this, 0, uiIntent, PendingIntentFlags.CancelCurrent));
             notification.Icon = Resource.Drawable.rensato_logo;
             notification.Sound = RingtoneManager.GetDefaultUri(RingtoneType.Notification);
-            long[] v = { 100, 300, 200, 300 };
-            notification.Vibrate = v;
+            notification.Vibrate = new long[] { 100, 300, 200, 300 };
 
             //Show the notification
             notificationManager.Notify(1, notification);

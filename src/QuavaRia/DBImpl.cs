@@ -95,7 +95,7 @@ namespace QuavaRia
 		/// </returns>
 		public bool UserLogout () {
 			// The method returns true only if at least one row was deleted.
-			return DeleteAll<LocalUser>() > 0 ? true : false;
+			return DeleteAll<LocalUser>() > 0;
 		}
 		/// <summary>
 		/// Gets the user. Searches for the first occurrence of the object in the table.

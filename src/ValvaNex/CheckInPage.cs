@@ -42,7 +42,7 @@ namespace ValvaNex
 		/// <param name="e">E.</param>
 		void HandleCheckInOutFunction (object sender, AdapterView.ItemClickEventArgs e)
 		{
-			ComplexItem item = ((ValvaNex.ComplexItemAdapter)lv.Adapter).GetItemAtPosition(e.Position);
+			ComplexItem item = ((ComplexItemAdapter)lv.Adapter).GetItemAtPosition(e.Position);
 			// Selected marks a task with Status 4; such tasks open the dialog with false, all
 			// others with true.
 			if (item.Selected)
@@ -80,7 +80,7 @@ namespace ValvaNex
 						JobTime = DateTime.Parse (o ["StartDate"].ToString ().Trim ()).ToString ("HH:mm") + " - " + DateTime.Parse (o ["EndDate"].ToString ()).ToString ("HH:mm"),
 						Priority = int.Parse (o ["Priority"].ToString ().Trim ()),
 						itemID = int.Parse (o ["TaskId"].ToString ().Trim ()),
-						Selected = (int.Parse (o ["Status"].ToString ().Trim ()) == 4 ? true : false),
+						Selected = int.Parse (o ["Status"].ToString ().Trim ()) == 4,
 						Start = DateTime.Parse (o ["StartDate"].ToString ().Trim ())
 					};
 					tks.Add (c);
@@ -89,7 +89,7 @@ namespace ValvaNex
 			context.RunOnUiThread (() => {
 				// The adapter is replaced on every load, so the positions used by
 				// HandleCheckInOutFunction match this list.
-				lv.Adapter = new ValvaNex.ComplexItemAdapter (context, tks);
+				lv.Adapter = new ComplexItemAdapter (context, tks);
 				Helper.SetDivider (lv);
 			});
 		}

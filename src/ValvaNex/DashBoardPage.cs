@@ -59,7 +59,7 @@ namespace ValvaNex
 				ovPage.Visibility = ViewStates.Invisible;
 				hisPage.Visibility = ViewStates.Visible;
 
-				WebServices.GetWorkingHoursStatistics(MainApplication.systemUserId+String.Empty,Other._Other (MainApplication.systemAccessToken), new WebServices.wsCallback(finishLoadingStatistics));
+				WebServices.GetWorkingHoursStatistics(MainApplication.systemUserId+String.Empty,Other._Other (MainApplication.systemAccessToken), finishLoadingStatistics);
 			}
 		}
 
@@ -108,7 +108,7 @@ namespace ValvaNex
 				}
 				content = content.TrimEnd(new char[]{','});
 
-				WebServices.ConfirmTasks (content, new WebServices.wsCallback (finishConfirmation));
+				WebServices.ConfirmTasks (content, finishConfirmation);
 			}
 			private void finishConfirmation(bool isComp,string content)
 			{
@@ -141,7 +141,7 @@ namespace ValvaNex
 			public void loadSchedules()
 			{
 				Helper.Processing (cont, String.Empty);
-				WebServices.GetUnConfirmedTaskList (MainApplication.systemUserId+String.Empty,new WebServices.wsCallback (loadFinish));
+				WebServices.GetUnConfirmedTaskList (MainApplication.systemUserId+String.Empty,loadFinish);
 			}
 			private void loadFinish(bool isComplete, string content)
 			{

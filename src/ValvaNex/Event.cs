@@ -548,12 +548,11 @@ namespace ValvaNex
 
                     Console.WriteLine(pE);
 
-                    UserPermission up = new UserPermission()
+                    MainApplication.permission = new UserPermission()
                     {
                         isProjectEnabled = pE,
                         isTimesheetEnabled = tsE
                     };
-                    MainApplication.permission = up;
 
                     // The stored credential is derived from the access token and not kept as
                     // received. Other requests turn it back with _Other.

@@ -169,7 +169,7 @@ namespace ValvaNex
         private void setTime(object sender, TimePickerDialog.TimeSetEventArgs e)
         {
             string m = e.Minute >= 10 ? e.Minute + string.Empty : "0" + e.Minute;
-            ed.Text = (e.HourOfDay) + ":" + m;
+            ed.Text = e.HourOfDay + ":" + m;
         }
 
         private void setDate(object sender, DatePickerDialog.DateSetEventArgs e)

@@ -29,7 +29,7 @@ namespace ValvaNex
 			exitBtn.Text = "  Logout";
 
 			view.FindViewById<LinearLayout> (Resource.Id.logout_btn).FindViewById<ImageView> (Resource.Id.actionbutton_image).SetImageResource(Resource.Drawable.logout_icon);
-			AlertDialog alert = new AlertDialog.Builder ((Android.Content.Context)act).Create ();
+			AlertDialog alert = new AlertDialog.Builder (act).Create ();
 
 			
 			alert.SetMessage ("Are sure to log out?");
@@ -38,11 +38,11 @@ namespace ValvaNex
 				{
 					alert.Dismiss();
 					
-					PushClient.UnRegister((Android.Content.Context)context);
+					PushClient.UnRegister(context);
 					
-					Intent intent = new Intent((Android.Content.Context)context,typeof(LoginToCheckIn));
+					Intent intent = new Intent(context,typeof(LoginToCheckIn));
 					intent.PutExtra("cmd","reLogin");
-					((Android.Content.Context)context).StartActivity(intent);
+					context.StartActivity(intent);
 					((StartUpActivity)context).backTwice = true;
 					context.Finish();
 		
@@ -168,9 +168,7 @@ namespace ValvaNex
 		{
 			Helper.Processing(context,String.Empty);
 
-			string devicetoken = MainApplication.deviceToken;
-			
-			WebServices.userDetailRequest (MainApplication.systemUserId+String.Empty, Other._Other (MainApplication.systemAccessToken), devicetoken,new WebServices.wsCallback (finishLoading));
+			WebServices.userDetailRequest (MainApplication.systemUserId+String.Empty, Other._Other (MainApplication.systemAccessToken), MainApplication.deviceToken, finishLoading);
 
 		}
 		
@@ -217,8 +215,6 @@ namespace ValvaNex
 
 			Helper.Processing(context,"Saving Details");
 
-			string devicetoken = MainApplication.deviceToken;
-
 			RestSystemUser user = new RestSystemUser ();
 
 			user.fname = firstname;
@@ -230,7 +226,7 @@ namespace ValvaNex
 			user.mobile = mobileNo;
 			user.id = MainApplication.systemUserId;
 
-			WebServices.userDetailUpdate (user, MainApplication.systemUserId+String.Empty, Other._Other (MainApplication.systemAccessToken), devicetoken,new WebServices.wsCallback (finishSaving));
+			WebServices.userDetailUpdate (user, MainApplication.systemUserId+String.Empty, Other._Other (MainApplication.systemAccessToken), MainApplication.deviceToken, finishSaving);
 		}
 		private void finishSaving(bool isComplete, string content)
 		{

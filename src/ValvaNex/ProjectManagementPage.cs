@@ -40,7 +40,6 @@ namespace ValvaNex
 			int compTotal = 0;
 			Helper.Finish ();
 			List<TaskItem> tasks = new List<TaskItem> ();
-			var thisProgress = 0;
 			if (!string.IsNullOrEmpty (content)) {
 				var arr = JsonValue.Parse (content);
 				foreach (JsonObject t in arr) {
@@ -50,18 +49,17 @@ namespace ValvaNex
 					var priority = t.ContainsKey ("Priority") ? t ["Priority"].ToString ().Trim('"') : "0";
 					var progress = int.Parse(t.ContainsKey("Completion") ? t["Completion"].ToString().Trim('"') : "0");
 					// Completions are summed to show the average project completion in the header.
-					thisProgress += progress;
-					var temp= new TaskItem {
+					compTotal += progress;
+					var project = new TaskItem {
 						JobTitle = t ["ProjectName"].ToString ().Trim ('"'),
 						Priority = int.Parse(priority),
 						itemID = Int32.Parse (t ["ProjectId"].ToString ().Trim ('"')),
 						status = int.Parse (status),
 						completion = progress
 					};
-					tasks.Add (temp);
+					tasks.Add (project);
 				}
 			}
-			compTotal = thisProgress;
 			context.RunOnUiThread (() => {
 				tiAdp = new ProjectAdapter(context, tasks);
 				lv.Adapter = tiAdp;

@@ -35,9 +35,9 @@ namespace ValvaNex
 			leftBtn.Selected = true;
 			centerBtn.Selected = false;
 			rightBtn.Selected = false;
-			leftBtn.Click += new EventHandler (this.HandleTabBarClick);
-			centerBtn.Click += new EventHandler (this.HandleTabBarClick);
-			rightBtn.Click += new EventHandler (this.HandleTabBarClick);
+			leftBtn.Click += HandleTabBarClick;
+			centerBtn.Click += HandleTabBarClick;
+			rightBtn.Click += HandleTabBarClick;
 		}
 
 		public TaskItem task {
@@ -57,14 +57,14 @@ namespace ValvaNex
 				leftBtn.Selected = true;
 				centerBtn.Selected = false;
 				rightBtn.Selected = false;
-				WebServices.GetComments (task.itemID.ToString() + "", finishLoadingComments);
+				WebServices.GetComments (task.itemID.ToString(), finishLoadingComments);
 				return;
 			}
 			if(sender.Equals(centerBtn)) {
 				leftBtn.Selected = false;
 				centerBtn.Selected = true;
 				rightBtn.Selected = false;
-				WebServices.getTaskLogList (task.itemID.ToString () + "", finishLoadingTaskLog);
+				WebServices.getTaskLogList (task.itemID.ToString (), finishLoadingTaskLog);
 				return;
 			}
 				// Any sender other than the left or center button is treated as the file tab.

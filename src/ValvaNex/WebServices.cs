@@ -681,18 +681,16 @@ namespace ValvaNex
 		/// </summary>
 		public static string ServiceUrl(string server)
 		{
-			string temp;
 			if (server.ToLower().Contains("http://") || server.ToLower().Contains("https://"))
 			{
-				temp = server + "/services/svc/RosterApp.svc";
+				return server + "/services/svc/RosterApp.svc";
 			}
 			else
 			{
 				// A bare host name defaults to HTTPS. The service path is appended in both
 				// branches, so server must not already include it or the path is doubled.
-				temp = "https://" + server + "/services/svc/RosterApp.svc";
+				return "https://" + server + "/services/svc/RosterApp.svc";
 			}
-			return temp;
 		}
 
 		/// <summary>

@@ -16,8 +16,7 @@ namespace MobileQuickBox.Library
                   + @"\.[0-9]{1,3}\])|(([a-zA-Z\-0-9]+\.)+"
                   + @"[a-zA-Z]{2,}))$";
             Regex reStrict = new Regex(patternStrict);
-            bool isStrictMatch = reStrict.IsMatch(emailAddress);
-            return isStrictMatch;
+            return reStrict.IsMatch(emailAddress);
 
         }
 

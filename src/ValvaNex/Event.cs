@@ -604,8 +604,8 @@ namespace ValvaNex
             checkOutBtn.Text = "Check Out";
             page = new Dialog(a, Resource.Style.DialogTheme);
             page.SetContentView(view);
-            // -2 is WrapContent, so the dialog gets the given width and its content's height.
-            page.Window.SetLayout(width, -2);
+            // The dialog gets the given width and its content's height.
+            page.Window.SetLayout(width, ViewGroup.LayoutParams.WrapContent);
 
             checkInBtn.Click += HandleCheckInClick;
             cancelBtn.Click += HandleCancelClick;

@@ -29,7 +29,7 @@ namespace Java.IO
 	}
 }
 
-// Imported by Event.cs without use: a using needs one public type in each namespace.
+// Imported by Pages.cs without use: a using needs one public type in each namespace.
 namespace Java.Util { public class UUID { } }
 namespace Java.Nio { public class ByteBuffer { } }
 namespace Org.Apache.Http.Entity { public class StringEntity { } }

@@ -241,8 +241,8 @@ namespace ValvaNex
 		private class History
 		{
 			readonly String LabelProperty = "[Label]";
-			readonly String DataProperty1 = "[LastMonth]";
-			readonly String DataProperty2 = "[ThisMonth]";
+			readonly String LastMonthProperty = "[LastMonth]";
+			readonly String ThisMonthProperty = "[ThisMonth]";
 			View view;
 			View his1,his2;
 			LinearLayout chartPlaceHolder;
@@ -320,10 +320,10 @@ namespace ValvaNex
 					
 					// create data series
 					
-					hoursChart.DataSeriesCollection.Add(new Resco.Controls.Charts.DataSeries(DataProperty1) {
+					hoursChart.DataSeriesCollection.Add(new Resco.Controls.Charts.DataSeries(LastMonthProperty) {
 						Title = "Previous 4 Weeks",
 						Color = Android.Graphics.Color.Red.ToArgb()});
-					hoursChart.DataSeriesCollection.Add(new Resco.Controls.Charts.DataSeries(DataProperty2) {
+					hoursChart.DataSeriesCollection.Add(new Resco.Controls.Charts.DataSeries(ThisMonthProperty) {
 						Title = "Last 4 Weeks",
 						Color = Android.Graphics.Color.Yellow.ToArgb()});
 

@@ -22,10 +22,10 @@ namespace ValvaNex
         Activity a;
         List<TimesheetDetails> items;
 
-        public TimesheetItemAdapter(Activity act, List<TimesheetDetails> TaskDetails)
+        public TimesheetItemAdapter(Activity act, List<TimesheetDetails> timesheets)
         {
             this.a = act;
-            this.items = TaskDetails;
+            this.items = timesheets;
         }
         public override TimesheetDetails this[int position]
         {
